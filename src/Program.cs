@@ -160,13 +160,8 @@ namespace WordsCheck
                 selectline = Console.ReadLine();
             }
 
-            // The exit entry is numbered one past the last zone, so with three zones 4 means quit;
-            // this is checked only on the first input, and later inputs go through the zone lookup
-            // alone.
-            if (select == count)
-                return "quit";
-
-            while (!zone_numbered.ContainsKey(select))
+            // The exit entry is numbered one past the last zone, so with three zones 4 means quit.
+            while (select != count && !zone_numbered.ContainsKey(select))
             {
                 Console.WriteLine("Could not find your selection '" + select + "'");
                 Console.Write(">> ");
@@ -178,6 +173,8 @@ namespace WordsCheck
                     selectline = Console.ReadLine();
                 }
             }
+            if (select == count)
+                return "quit";
 
             return zone_numbered[select];
         }
@@ -194,12 +191,12 @@ namespace WordsCheck
 
             StreamReader reader = new StreamReader(file);
 
-            // The do-while reads at least one line, so an empty file passes null to ParseEntry.
-            do
+            // An empty file gives no words.
+            while (!reader.EndOfStream)
             {
                 string line = reader.ReadLine();
                 words.Add(ParseEntry(line));
-            } while (!reader.EndOfStream);
+            }
 
             return words;
         }
@@ -231,16 +228,14 @@ namespace WordsCheck
 
         static Result TestWords(List<Word> words)
         {
-            // Seeding with the current second gives only 60 possible sequences.
-            Random random = new Random(DateTime.Now.Second);
+            Random random = new Random();
             Result result = new Result();
-            // Count is the list size, not the number of questions asked, so the reported score can
-            // be out of more words than were shown.
-            result.Count = words.Count;
 
-            // Upper bound is exclusive, so count is between 1 and words.Count; an empty list
-            // yields 1 and words[0] then throws.
-            int count = random.Next(1, words.Count + 1);
+            // Upper bound is exclusive, so count is between 1 and words.Count; an empty list asks
+            // nothing.
+            int count = words.Count == 0 ? 0 : random.Next(1, words.Count + 1);
+            // Count is the number of words asked.
+            result.Count = count;
 
             // Words are asked in stored order from the start, so only the first count entries are
             // ever tested.

@@ -66,6 +66,29 @@ namespace WordsCheck.Tests
             Assert.Equal(new[] { "a.csv", "c.csv" }, merged);
         }
 
+        [Fact]
+        public void WordTestCountsRightAnswersOutOfWordsAsked()
+        {
+            // "hound" is right whichever side is asked; "x" is wrong, and the menu asks again on it,
+            // so each round's input fits however many words the round asks.
+            string words = "dog,hound;Hund,hound\n" + string.Concat(Enumerable.Repeat("cat;Katze\n", 9));
+            string round = "1\nhound\n" + string.Concat(Enumerable.Repeat("x\n", 9));
+            string output = Runner.Run(Runner.NewFolder(false, "animals.csv", words), round + round + round + "2\n");
+            Match[] results = Regex.Matches(output, @"(\d+) of (\d+) right").ToArray();
+            Assert.Equal(3, results.Length);
+            Assert.All(results, (a) => Assert.Equal("1", a.Groups[1].Value));
+            Assert.Equal(Regex.Matches(output, " = ").Count, results.Sum((a) => int.Parse(a.Groups[2].Value)));
+        }
+
+        [Theory]
+        [InlineData("dog;Hund\n", "5\n2\n", "Could not find your selection '5'\n>> Goodbye!")]
+        [InlineData("", "1\n2\n", "0 of 0 right")]
+        [InlineData("dog\n", "", "The Line 'dog' is not in CSV-Format!")]
+        public void MenuAndListsEdgeCases(string csv, string input, string expected)
+        {
+            Assert.Contains(expected, Runner.Run(Runner.NewFolder(false, "animals.csv", csv), input));
+        }
+
         private static string[] MenuEntries(string output)
         {
             return Regex.Matches(output, @"^\d-(\w+)$", RegexOptions.Multiline).Select((a) => a.Groups[1].Value).OrderBy((a) => a, StringComparer.Ordinal).ToArray();
