@@ -126,7 +126,7 @@ namespace WordsCheck
         /// </summary>
         static string GetLangFromFile(string path)
         {
-            StreamReader reader = new StreamReader(path);
+            using StreamReader reader = new StreamReader(path);
             do
             {
                 string line = reader.ReadLine();
@@ -189,7 +189,7 @@ namespace WordsCheck
         {
             List<Word> words = new List<Word>();
 
-            StreamReader reader = new StreamReader(file);
+            using StreamReader reader = new StreamReader(file);
 
             // An empty file gives no words.
             while (!reader.EndOfStream)
@@ -237,11 +237,11 @@ namespace WordsCheck
             // Count is the number of words asked.
             result.Count = count;
 
-            // Words are asked in stored order from the start, so only the first count entries are
-            // ever tested.
+            // Words are asked in a random order, each at most once.
+            List<Word> order = words.OrderBy((a) => random.Next()).ToList();
             for (int cur = 0; cur < count; cur++)
             {
-                Word word = words[cur];
+                Word word = order[cur];
                 int direction = random.Next(0, 2);
                 if (direction == 1)
                 {

@@ -69,15 +69,17 @@ namespace WordsCheck.Tests
         [Fact]
         public void WordTestCountsRightAnswersOutOfWordsAsked()
         {
-            // "hound" is right whichever side is asked; "x" is wrong, and the menu asks again on it,
+            // "hound" is right only for the dog, whichever side is asked; the menu asks again on it,
             // so each round's input fits however many words the round asks.
             string words = "dog,hound;Hund,hound\n" + string.Concat(Enumerable.Repeat("cat;Katze\n", 9));
-            string round = "1\nhound\n" + string.Concat(Enumerable.Repeat("x\n", 9));
-            string output = Runner.Run(Runner.NewFolder(false, "animals.csv", words), round + round + round + "2\n");
+            string round = "1\n" + string.Concat(Enumerable.Repeat("hound\n", 10));
+            string output = Runner.Run(Runner.NewFolder(false, "animals.csv", words), string.Concat(Enumerable.Repeat(round, 5)) + "2\n");
             Match[] results = Regex.Matches(output, @"(\d+) of (\d+) right").ToArray();
-            Assert.Equal(3, results.Length);
-            Assert.All(results, (a) => Assert.Equal("1", a.Groups[1].Value));
+            Assert.Equal(5, results.Length);
+            Assert.Equal(Regex.Matches(output, "(dog|Hund) = ").Count, results.Sum((a) => int.Parse(a.Groups[1].Value)));
             Assert.Equal(Regex.Matches(output, " = ").Count, results.Sum((a) => int.Parse(a.Groups[2].Value)));
+            // The words are asked in a random order, so not every round starts with the first one.
+            Assert.Contains(Regex.Matches(output, @">> (\w+) = "), (a) => a.Groups[1].Value == "cat" || a.Groups[1].Value == "Katze");
         }
 
         [Theory]
