@@ -14,7 +14,7 @@ namespace WordsCheck
         private static string user_lang = null;
         private static Translator translator = new Translator();
         private static List<Zone> data = new List<Zone>();
-        private static VersionMaker version_data = new VersionMaker("data");
+        private static VersionMaker version_data = new VersionMaker(new_data_path);
         private const string data_path = "data.xml";
         private const string new_data_path = "data";
 
@@ -30,8 +30,8 @@ namespace WordsCheck
 
                 // Merge returns only the files whose version changed; each one replaces the zone
                 // of the same name, so reloading never duplicates a zone.
-                List<Versioner.VersionMaker.XMLFile.File> to_reload = version_data.Merge("version.xml");
-                foreach (Versioner.VersionMaker.XMLFile.File file in to_reload)
+                List<VersionMaker.XMLFile.File> to_reload = version_data.Merge("version.xml");
+                foreach (VersionMaker.XMLFile.File file in to_reload)
                 {
                     string name = Path.GetFileNameWithoutExtension(file.Path);
                     data.RemoveAll((a) => a.Name == name);
